@@ -183,17 +183,26 @@ namespace XQScheduler
                     if (_companyDbLink != null)
                     {
                         _companyDbLink.Close();
-                        Marshal.FinalReleaseComObject(_companyDbLink);
+                        if (Marshal.IsComObject(_companyDbLink))
+                        {
+                            Marshal.FinalReleaseComObject(_companyDbLink);
+                        }
                         _companyDbLink = null;
                     }
                     if (_systemDbLink != null)
                     {
                         _systemDbLink.Close();
-                        Marshal.FinalReleaseComObject(_systemDbLink);
+                        if (Marshal.IsComObject(_systemDbLink))
+                        {
+                            Marshal.FinalReleaseComObject(_systemDbLink);
+                        }
                         _systemDbLink = null;
                     }
                     Session.Close();
-                    Marshal.FinalReleaseComObject(Session);
+                    if (Marshal.IsComObject(Session))
+                    {
+                        Marshal.FinalReleaseComObject(Session);
+                    }
                 }
             }
             // Cleared even when the session was never opened, so a later Login starts fresh.

@@ -44,7 +44,10 @@ namespace XQScheduler
                 _view.Close();
                 // Releases the COM object at once instead of waiting for garbage collection.
                 // Setting _view to null makes a second Close a no-op.
-                Marshal.FinalReleaseComObject(_view);
+                if (Marshal.IsComObject(_view))
+                {
+                    Marshal.FinalReleaseComObject(_view);
+                }
                 _view = null;
             }
         }
@@ -84,7 +87,10 @@ namespace XQScheduler
 
             // Only the names collection is released. The returned array still holds the live
             // views.
-            Marshal.FinalReleaseComObject(names);
+            if (Marshal.IsComObject(names))
+            {
+                Marshal.FinalReleaseComObject(names);
+            }
 
             return ret;
         }
