@@ -440,7 +440,7 @@ namespace XQScheduler
                                     lens[i] = 0;
                                     break;
                                 default:
-                                    lens[i] = (v.Fields.get_FieldByID(idxs[i]).MaxValue.ToString().Length > v.Fields.get_FieldByID(idxs[i]).ToString().Length) ?
+                                    lens[i] = (v.Fields.get_FieldByID(idxs[i]).MaxValue.ToString().Length > v.Fields.get_FieldByID(idxs[i]).MinValue.ToString().Length) ?
                                                 v.Fields.get_FieldByID(idxs[i]).MaxValue.ToString().Length :
                                                 v.Fields.get_FieldByID(idxs[i]).MinValue.ToString().Length;
                                     break;

@@ -376,7 +376,7 @@ namespace XQScheduler
         [XmlElement("LOGLEVEL")]
         public Logging.LogLevel Loglevel
         {
-            get { return Logging.LogLevel.Detail; }
+            get { return _loglevel; }
             set { SetChanged(_loglevel != value); _loglevel = value; }
         }
 
