@@ -1,6 +1,7 @@
 // Stand-in: a small working replacement for Chilkat.Email, the mail component's message, which no
 // registry serves. It builds a MimeKit message for MailMan to send.
 using MimeKit;
+using MimeKit.Utils;
 
 namespace Chilkat
 {
@@ -29,11 +30,12 @@ namespace Chilkat
         }
 
         /// <summary>
-        /// Reads the file now; a missing file throws.
+        /// Reads the file now; a missing file throws. The part gets a Content-ID, which some
+        /// receivers (netDumbster under Mono among them) need to read an attachment.
         /// </summary>
         public void AddFileAttachment(string path)
         {
-            _body.Attachments.Add(path);
+            _body.Attachments.Add(path).ContentId = MimeUtils.GenerateMessageId();
         }
 
         /// <summary>
