@@ -58,7 +58,7 @@ namespace XQScheduler.Example
                     .Replace(Resources.MAIL_SUBJECT_TASK, task.JobName)
                     .Replace(Resources.MAIL_SUBJECT_DATETIME, DateTime.Now.ToString("yyyy-MM-dd HH:mm"))
                     .Replace(Resources.MAIL_SUBJECT_STATUS, log.ExitCode.ToString());
-                task.Email.Send(log, false, out bool insecure, subject);
+                task.Email.Send(log, false, out _, subject);
             }
 
             if (!Logging.Interactive)

@@ -12,8 +12,9 @@ namespace TaiRox.AccpacAPI
     {
         private AccpacConfig(string folder)
         {
-            IsInstalled = !string.IsNullOrEmpty(folder) && File.Exists(Path.Combine(folder, "accpac.ini"));
-            _ini = new IniFile(IsInstalled ? Path.Combine(folder, "accpac.ini") : string.Empty);
+            string path = Path.Combine(folder ?? string.Empty, "accpac.ini");
+            IsInstalled = !string.IsNullOrEmpty(folder) && File.Exists(path);
+            _ini = new IniFile(path);
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace TaiRox.AccpacAPI
         public string IniReadValue(string section, string key)
         {
             List<string> lines = ReadLines();
-            int idx = FindKey(lines, section, key, out int sectionEnd);
+            int idx = FindKey(lines, section, key, out _);
             if (idx < 0)
             {
                 return string.Empty;
@@ -63,7 +63,7 @@ namespace TaiRox.AccpacAPI
         public void DeleteKey(string section, string key)
         {
             List<string> lines = ReadLines();
-            int idx = FindKey(lines, section, key, out int sectionEnd);
+            int idx = FindKey(lines, section, key, out _);
             if (idx >= 0)
             {
                 lines.RemoveAt(idx);
