@@ -18,18 +18,15 @@ namespace AccpacCOMAPI
 
         public bool IsOpened { get; private set; }
 
-        /// <summary>
-        /// The application recorded by Init.
-        /// </summary>
-        public string AppID { get; private set; }
-
         #endregion
 
         #region Methods
 
+        /// <summary>
+        /// The stand-in serves any application alike, so there is nothing to keep.
+        /// </summary>
         public void Init(string objectHandle, string appID, string programName, string appVersion)
         {
-            AppID = appID;
         }
 
         /// <summary>

@@ -73,11 +73,6 @@ namespace AccpacCOMAPI
         /// </summary>
         public object ComposedViews { get; private set; }
 
-        /// <summary>
-        /// The flag handed to InternalSet.
-        /// </summary>
-        public int InternalFlags { get; private set; }
-
         private bool IsQuery
         {
             get { return ViewID == "CS0120"; }
@@ -170,9 +165,11 @@ namespace AccpacCOMAPI
             ComposedViews = views;
         }
 
+        /// <summary>
+        /// Browse already gives each row once, so the flag changes nothing here.
+        /// </summary>
         public void InternalSet(int flags)
         {
-            InternalFlags = flags;
         }
 
         public void Close()
