@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using AccpacCOMAPI;
 using TaiRox.AccpacAPI;
 
@@ -95,7 +96,15 @@ namespace XQScheduler
         /// </summary>
         private void CloseQuery()
         {
-            // Release the AccpacView object so Sage Accpac will release the record lock
+            // Close and release the AccpacView object so Sage Accpac will release the record lock
+            if (_vCSQRY != null)
+            {
+                _vCSQRY.Close();
+                if (Marshal.IsComObject(_vCSQRY))
+                {
+                    Marshal.FinalReleaseComObject(_vCSQRY);
+                }
+            }
             _vCSQRY = null;
         }
 

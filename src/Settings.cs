@@ -790,10 +790,11 @@ namespace XQScheduler
                         return true;
                     }
 
-                    // Try again without encryption, if test email
+                    // Try again without encryption, if test email and no account would sign in
+                    // in clear text
                     if (bTestEmail)
                     {
-                        if (mailMessage.StartTLS || mailMessage.SmtpSsl)
+                        if ((mailMessage.StartTLS || mailMessage.SmtpSsl) && string.IsNullOrEmpty(mailMessage.SmtpUsername))
                         {
                             mailMessage.AutoFix = false;
                             mailMessage.StartTLS = false;

@@ -53,7 +53,7 @@ namespace XQScheduler.Tests
         }
 
         [Fact]
-        public void TestMessageRetriesWithoutEncryptionAndLeavesAttachmentsOut()
+        public void TestMessageRetriesWithoutEncryptionOnlyWithoutAccountAndLeavesAttachmentsOut()
         {
             EmailSettings email = Email(_server.Configuration.Port);
             email.EnableSsl = true;
@@ -62,6 +62,11 @@ namespace XQScheduler.Tests
             SmtpMessage mail = _server.ReceivedEmail.Single();
             Assert.Contains(string.Format(Resources.TEST_EMAIL_BODY, "XQScheduler"), mail.Data);
             Assert.DoesNotContain("report.txt", mail.Data);
+
+            // With an account, the sign-in never goes out unencrypted.
+            email.Account = "xq";
+            Assert.False(email.Send(_log, true, out insecure, null));
+            Assert.Single(_server.ReceivedEmail);
         }
 
         [Fact]
