@@ -33,7 +33,7 @@ namespace XQScheduler
             // Designer texts are placeholders. They are overwritten below and must follow
             // InitializeComponent, which creates the controls.
             InitializeComponent();
-            Text = Text = String.Format("About {0}", Helper.AssemblyProduct);
+            Text = String.Format("About {0}", Helper.AssemblyProduct);
             groupProduct.Text = Helper.AssemblyProduct;
             linkProduct.Text = Helper.AssemblyProduct;
             labelVersion.Text = Helper.BuildNumber;
