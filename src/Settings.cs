@@ -10,7 +10,6 @@ namespace XQScheduler
     using System.Collections.Generic;
     using System.Linq;
     using System.Security.Cryptography;
-    using System.Text;
 
     static class Helper
     {
