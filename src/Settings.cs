@@ -729,7 +729,7 @@ namespace XQScheduler
             try
             {
                 log.Nesting++;
-                using (Chilkat.MailMan mailMessage = new Chilkat.MailMan())
+                using (Chilkat.MailMan mailMan = new Chilkat.MailMan())
                 {
                     #region Email Server Information
                     if (bTestEmail)
@@ -745,15 +745,15 @@ namespace XQScheduler
                                 // Ignore Error
                             }
                         }
-                        mailMessage.DebugLogFilePath = EmailLogFile;
-                        mailMessage.VerboseLogging = true;
+                        mailMan.DebugLogFilePath = EmailLogFile;
+                        mailMan.VerboseLogging = true;
                     }
 
-                    mailMessage.SmtpHost = ServerName;
-                    mailMessage.SmtpPort = ServerPort;
-                    mailMessage.StartTLS = EnableSsl;
-                    mailMessage.SmtpUsername = Account;
-                    mailMessage.SmtpPassword = ClearPassword;
+                    mailMan.SmtpHost = ServerName;
+                    mailMan.SmtpPort = ServerPort;
+                    mailMan.StartTLS = EnableSsl;
+                    mailMan.SmtpUsername = Account;
+                    mailMan.SmtpPassword = ClearPassword;
 
                     Chilkat.Email mail = new Chilkat.Email
                     {
@@ -784,7 +784,7 @@ namespace XQScheduler
                         }
                     }
 
-                    if (mailMessage.SendEmail(mail))
+                    if (mailMan.SendEmail(mail))
                     {
                         return true;
                     }
@@ -793,12 +793,12 @@ namespace XQScheduler
                     // in clear text
                     if (bTestEmail)
                     {
-                        if ((mailMessage.StartTLS || mailMessage.SmtpSsl) && string.IsNullOrEmpty(mailMessage.SmtpUsername))
+                        if ((mailMan.StartTLS || mailMan.SmtpSsl) && string.IsNullOrEmpty(mailMan.SmtpUsername))
                         {
-                            mailMessage.AutoFix = false;
-                            mailMessage.StartTLS = false;
-                            mailMessage.SmtpSsl = false;
-                            if (mailMessage.SendEmail(mail))
+                            mailMan.AutoFix = false;
+                            mailMan.StartTLS = false;
+                            mailMan.SmtpSsl = false;
+                            if (mailMan.SendEmail(mail))
                             {
                                 bSucceededInsecure = true;
                                 return true;
@@ -807,13 +807,13 @@ namespace XQScheduler
                     }
 
                     string message = string.Format(Properties.Resources.ERROR_EMAIL_FAILED, To);
-                    if (SmtpFailReasonDictionary.ContainsKey(mailMessage.SmtpFailReason))
+                    if (SmtpFailReasonDictionary.ContainsKey(mailMan.SmtpFailReason))
                     {
-                        message += $" Error={mailMessage.SmtpFailReason}. {SmtpFailReasonDictionary[mailMessage.SmtpFailReason]}";
+                        message += $" Error={mailMan.SmtpFailReason}. {SmtpFailReasonDictionary[mailMan.SmtpFailReason]}";
                     }
                     else
                     {
-                        message += $" Error={mailMessage.SmtpFailReason}.";
+                        message += $" Error={mailMan.SmtpFailReason}.";
                     }
 
                     if (!bTestEmail)
