@@ -83,8 +83,6 @@ namespace XQScheduler
                 }
             }
 
-            Object ret = comps;
-
             // Only the names collection is released. The returned array still holds the live
             // views.
             if (Marshal.IsComObject(names))
@@ -92,7 +90,7 @@ namespace XQScheduler
                 Marshal.FinalReleaseComObject(names);
             }
 
-            return ret;
+            return comps;
         }
 
         public Object GetValue(int idx)

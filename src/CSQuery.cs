@@ -129,14 +129,13 @@ namespace XQScheduler
             AccpacViewField vField = _vCSQRY.Fields[fieldIndex];
             // Length comes from the field Size and Decimals from its Precision, so callers can
             // size and format columns.
-            var outVal = new CSQueryField
+            return new CSQueryField
             {
                 ColumnName = vField.Name,
                 Type = vField.Type,
                 Length = vField.Size,
                 Decimals = vField.Precision
             };
-            return outVal;
         }
 
         /// <summary>
